@@ -40,7 +40,7 @@ public class CreateAccountWithOrgCommand : ICommand<RequestResult<AccountDto>>
     public string ConfirmEmail { get; set; } = string.Empty;
 
     [Required(ErrorMessage = "Password cannot be empty")]
-    [MinLength(6, ErrorMessage = "Password must be at least {2} characters")]
+    [MinLength(6, ErrorMessage = "Password must be at least {1} characters")]
     public string Password { get; set; }
 
     [Compare(nameof(Password), ErrorMessage = "Passwords must match")]

@@ -11,8 +11,11 @@ public sealed class JoinOrgCommandValidator : AbstractValidator<JoinOrgCommand>
     public JoinOrgCommandValidator()
     {
         // With a non-blank invitation code the number must be empty; without one it is required.
-        RuleFor(x => x.OrganizationNumber).Empty().When(x => !string.IsNullOrWhiteSpace(x.InvitationCode)).NotNull().NotEmpty().When(x => string.IsNullOrWhiteSpace(x.InvitationCode));
-        RuleFor(x => x.CompanyName).Empty().When(x => !string.IsNullOrWhiteSpace(x.InvitationCode)).NotNull().NotEmpty().When(x => string.IsNullOrWhiteSpace(x.InvitationCode));
+        // Two rules each: a second When in one chain would also guard the Empty check before it.
+        RuleFor(x => x.OrganizationNumber).Empty().When(x => !string.IsNullOrWhiteSpace(x.InvitationCode));
+        RuleFor(x => x.OrganizationNumber).NotNull().NotEmpty().When(x => string.IsNullOrWhiteSpace(x.InvitationCode));
+        RuleFor(x => x.CompanyName).Empty().When(x => !string.IsNullOrWhiteSpace(x.InvitationCode));
+        RuleFor(x => x.CompanyName).NotNull().NotEmpty().When(x => string.IsNullOrWhiteSpace(x.InvitationCode));
 
         // An invitation code excludes all invoice fields, so a request cannot mix both paths.
         When(x => !string.IsNullOrWhiteSpace(x.InvitationCode), () =>
