@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using QuadaNia.Crypto;
-using QuadaNia.Portal.Shared.Responses.Client;
 
 namespace QuadaNia.Instant.Privilege.Access.Common
 {

@@ -9,7 +9,6 @@ using QuadaNia.Instant.Privilege.Access.Common;
 using QuadaNia.Instant.Privilege.Access.Common.IPCCommunication;
 using QuadaNia.Instant.Privilege.Access.Common.Models;
 using QuadaNia.Portal.Requests.Clients;
-using QuadaNia.Portal.Shared.Responses.Client;
 using Guid = System.Guid;
 
 namespace QuadaNia.Instant.Privilege.Access.Common
@@ -214,7 +213,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common
 
         public void LogInformation(string message, BsonValue sessionId, bool logToServer = false, params object[] args)
         {
-            if (logToServer) LogToServerAsync(LogLevel.Information, null, sessionId, string.Empty, message, args);
+            if (logToServer) LogToServerAsync(LogLevel.Information, null, sessionId, message, string.Empty, args);
             try
             {
                 _logger.LogInformation(message, args);

@@ -149,7 +149,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
             {
                 // A fresh instance is created for every connection. One message is read and
                 // handled before the next instance is made.
-                using (NamedPipeServerStream namedPipeServerStream = new NamedPipeServerStream(channel, PipeDirection.InOut, this._maxNumberInstances, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 0, 0, this._pipeSecurity))
+                using (NamedPipeServerStream namedPipeServerStream = NamedPipeServerStreamAcl.Create(channel, PipeDirection.InOut, this._maxNumberInstances, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 0, 0, this._pipeSecurity))
                 {
                     try
                     {
