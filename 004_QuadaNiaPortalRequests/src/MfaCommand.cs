@@ -20,8 +20,7 @@ public abstract class MfaValidator<T> : AbstractValidator<T> where T : MfaComman
     public MfaValidator()
     {
         RuleFor(x => x.TwoFactorCode).NotEmpty().WithMessage("Authenticator code cannot be empty");
-        // Exactly six ASCII digits, e.g. "012345" passes while "12345" or "12 345" fail; \z, unlike
-        // $, also refuses a trailing newline.
+        // Exactly six ASCII digits, e.g. "012345" passes while "12345" or "12 345" fail.
         RuleFor(x => x.TwoFactorCode).Matches("^[0-9]{6}\\z").WithMessage("Authenticator code can only contain numbers and must be 6 characters long.");
     }
 }

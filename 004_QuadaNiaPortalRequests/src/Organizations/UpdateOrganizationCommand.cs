@@ -21,7 +21,7 @@ public class UpdateOrganizationCommand : ICommand<RequestResult<OrganizationDto>
     /// <summary>
     /// The description of the organization
     /// </summary>
-    public string Description {get; set; } = string.Empty;
+    public string Description { get; set; } = string.Empty;
 
     public bool Disabled { get; set; }
 
