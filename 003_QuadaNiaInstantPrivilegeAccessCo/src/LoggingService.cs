@@ -25,7 +25,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common
         public static EventId ConnectionBusy() { return new EventId(11, "connectionbusy"); }
 
         public static EventId ElevationCreated() { return new EventId(5, "elevationcreated"); }
-        public static EventId ElevationRemoved() { return new EventId(5, "elevationremoved"); }
+        public static EventId ElevationRemoved() { return new EventId(12, "elevationremoved"); }
         public static EventId ProcessStarted() { return new EventId(6, "processstarted"); }
         public static EventId ProcessEnded() { return new EventId(10, "processended"); }
         public static EventId Information() { return new EventId(7, "information"); }

@@ -26,8 +26,8 @@ namespace QuadaNia.Instant.Privilege.Access.Common
             _dbContext = context;
             _retryHelper = retryHelper;
 
-            // Replaces the default of 8; GetValue<int> yields 0 when the setting is absent.
-            _maxRetriesDatabaseAccess = configuration.GetValue<int>("AppSettings:maxRetriesDatabaseAccess");
+            // Replaces the default of 8 when the setting is present.
+            _maxRetriesDatabaseAccess = configuration.GetValue("AppSettings:maxRetriesDatabaseAccess", _maxRetriesDatabaseAccess);
         }
 
         public bool HasOfflineLog()
@@ -51,9 +51,10 @@ namespace QuadaNia.Instant.Privilege.Access.Common
                 {
                     var logs = database.GetCollection<CreateClientLogCommand>("client_logs");
                     // Stamps only entries without a time, so a Created value set by the caller is
-                    // kept.
+                    // kept. A log that is already stored, such as a replayed one that failed again,
+                    // is updated rather than added twice.
                     if (!log.Created.HasValue) log.Created = DateTime.UtcNow;
-                    logs.Insert(log);
+                    logs.Upsert(log);
                 }
             }, _maxRetriesDatabaseAccess, 100);
         }

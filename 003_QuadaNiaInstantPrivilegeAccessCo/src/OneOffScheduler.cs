@@ -13,10 +13,10 @@ namespace QuadaNia.Instant.Privilege.Access.Common
             // product overflows.
             var scheduledOneOff = new ScheduledOneOff(userName, action, timeoutSeconds * 1000);
             scheduledOneOff.TaskComplete += RemoveTask;
-            // Keyed by user name. A second call for the same user is not stored, but its timer
-            // still starts.
-            _scheduledOneOffs.TryAdd(userName, scheduledOneOff);
-            scheduledOneOff.Timer.Start();
+            // Keyed by user name. A second call for the same user while the first is pending is
+            // neither stored nor started.
+            if (_scheduledOneOffs.TryAdd(userName, scheduledOneOff))
+                scheduledOneOff.Timer.Start();
         }
 
         public bool HasUser(string userName)

@@ -34,14 +34,14 @@ public class RestClient : IRestClient
     }
 
     /// <summary>
-    /// Creates the HttpClient once, on first use. Later calls only refresh the Organization,
-    /// Subscription and Username headers. BaseAddress is fixed from the first call.
+    /// Creates the HttpClient once, on the first call that gets the licence and endpoint. Later
+    /// calls only refresh the Organization, Subscription and Username headers. BaseAddress is
+    /// fixed from that call.
     /// </summary>
     private void InitializeClient()
     {
         if (_httpClient == null)
         {
-            _httpClient = new HttpClient();
             var license = _licenseHandler.GetLicense();
 
             var subscription = license.SubscriptionId.ToString();
@@ -50,6 +50,7 @@ public class RestClient : IRestClient
             var publicKey = _configuration.GetValue<string>("PublicKey");
             var endpoint = Util.GetEndpoint(publicKey);
 
+            _httpClient = new HttpClient();
             _httpClient.BaseAddress = new Uri(endpoint);
             _httpClient.DefaultRequestHeaders.Add("Organization", organization);
             _httpClient.DefaultRequestHeaders.Add("Subscription", subscription);
@@ -132,9 +133,16 @@ public class RestClient : IRestClient
                 throw new Exception($"{response.StatusCode}{contentString}");
 
             // Stored statuses, then stored logs, are replayed only after the server has accepted
-            // this status.
-            await SyncStoredStatuses();
-            await SyncStoredLogs(status.IpAddress, status.DeviceName, status.OrganizationId, status.SubscriptionId);
+            // this status. A failed replay leaves them stored and does not store this status.
+            try
+            {
+                await SyncStoredStatuses();
+                await SyncStoredLogs(status.IpAddress, status.DeviceName, status.OrganizationId, status.SubscriptionId);
+            }
+            catch (Exception syncException)
+            {
+                _logger.Log(LogLevel.Error, "Error when replaying stored entries: " + syncException.Message);
+            }
             return System.Text.Json.JsonSerializer.Deserialize<OrganizationSettingsDto>(contentString,
                 new JsonSerializerOptions(JsonSerializerDefaults.Web));
         }

@@ -72,9 +72,8 @@ namespace QuadaNia.Instant.Privilege.Access.Common
         public static object GetPolicyConfigurationUserContext(string configurationKey, string sid, Type t)
         {
             RegistryKey usersKey = Util.GetGroup((int)RegistryHive.Users);
-            // The first subkey whose name begins with sid is used, in the order GetSubKeyNames
-            // returns them.
-            string userKey = usersKey.GetSubKeyNames().FirstOrDefault(x => x.StartsWith(sid));
+            // Only the subkey named sid itself is used, not one whose name merely begins with it.
+            string userKey = usersKey.GetSubKeyNames().FirstOrDefault(x => x.Equals(sid, StringComparison.OrdinalIgnoreCase));
 
             if (userKey == null)
             {
@@ -143,6 +142,8 @@ namespace QuadaNia.Instant.Privilege.Access.Common
 
                         var userName = Marshal.PtrToStringUni(user);
                         var domainData = Marshal.PtrToStringUni(domain);
+                        DeviceService.WTSFreeMemory(user);
+                        DeviceService.WTSFreeMemory(domain);
                         if (!string.IsNullOrEmpty(userName))
                         {
                             users.Add(domainData + "\\" + userName);
@@ -406,12 +407,12 @@ namespace QuadaNia.Instant.Privilege.Access.Common
 
             try
             {
-                var mos = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystemProduct");
-                var moc = mos.Get();
+                using var mos = new ManagementObjectSearcher("SELECT * FROM Win32_ComputerSystemProduct");
+                using var moc = mos.Get();
                 var uuid = string.Empty;
                 foreach (var o in moc)
                 {
-                    var mo = (ManagementObject)o;
+                    using var mo = (ManagementObject)o;
                     uuid = (string)mo["UUID"];
                 }
 

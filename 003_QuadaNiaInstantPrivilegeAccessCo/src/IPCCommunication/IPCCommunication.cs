@@ -43,7 +43,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
             this._pipeSecurity.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null), PipeAccessRights.FullControl, AccessControlType.Allow));
             SecurityIdentifier peerSid;
             // A client's pipe admits only the user running that process; the service pipe admits
-            // any authenticated user.
+            // any authenticated user, but only LocalSystem may create instances of it.
             if (mode == CommunicationMode.Client)
             {
                 using (WindowsIdentity processIdentity = WindowsIdentity.GetCurrent())
@@ -56,7 +56,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                 peerSid = new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null);
             }
 
-            this._pipeSecurity.AddAccessRule(new PipeAccessRule(peerSid, PipeAccessRights.ReadData | PipeAccessRights.WriteData | PipeAccessRights.ReadAttributes | PipeAccessRights.WriteAttributes | PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions, AccessControlType.Allow));
+            this._pipeSecurity.AddAccessRule(new PipeAccessRule(peerSid, PipeAccessRights.ReadData | PipeAccessRights.WriteData | PipeAccessRights.ReadAttributes | PipeAccessRights.WriteAttributes | PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.ReadPermissions | (mode == CommunicationMode.Client ? PipeAccessRights.CreateNewInstance : 0), AccessControlType.Allow));
 
             this._isStopping = false;
             // Listening begins here rather than in Start, so messages can arrive as soon as the
@@ -112,9 +112,10 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
             try
             {
                 // The client writes to the shared pipe. The service writes to a per-user pipe, so
-                // channel "X" and user DOMAIN\alice give "X_DOMAIN_alice".
+                // channel "X" and user DOMAIN\alice give "X_DOMAIN_alice". The peer may identify
+                // this process but not act as it.
                 string str = this._mode == CommunicationMode.Client ? this._channelPath : this._channelPath + "_" + message.UserName.Replace("\\", "_");
-                using (NamedPipeClientStream namedPipeClientStream = new NamedPipeClientStream(".", str, PipeDirection.InOut, PipeOptions.Asynchronous, TokenImpersonationLevel.None))
+                using (NamedPipeClientStream namedPipeClientStream = new NamedPipeClientStream(".", str, PipeDirection.InOut, PipeOptions.Asynchronous, TokenImpersonationLevel.Identification))
                 {
                     // Waits at most 3 seconds for a free pipe instance. A timeout returns false
                     // without logging.
@@ -165,7 +166,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                         // and passed on as the caller's identity.
                         namedPipeServerStream.RunAsClient(new PipeStreamImpersonationWorker(() =>
                         {
-                            WindowsIdentity identity = WindowsIdentity.GetCurrent();
+                            using WindowsIdentity identity = WindowsIdentity.GetCurrent();
                             upn = identity.Name;
                         }));
 

@@ -33,7 +33,8 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
 
         /// <summary>
         /// Must run before any request method, since those use _communication and receiver. Calling
-        /// it again stops the previous transport before creating a new one.
+        /// it again stops the previous transport before creating a new one, and the previous
+        /// polling thread ends.
         /// </summary>
         public void Initialize(IReceiver reciever)
         {
@@ -57,7 +58,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
 
         private void DoWork()
         {
-            while (_started)
+            while (_started && workerThread == Thread.CurrentThread)
             {
                 DateTime timeNow = DateTime.UtcNow;
                 try
@@ -101,14 +102,14 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
         }
 
         /// <summary>
-        /// SystemUsesLightTheme equal to 0 means dark; a missing value gives false.
+        /// SystemUsesLightTheme equal to 0 means dark; a missing key or value gives false.
         /// </summary>
         public bool IsDarkTheme()
         {
             string themeString = string.Empty;
             if (impersonation.Value == null || impersonation.Value.Username == null)
             {
-                var theme = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Themes\Personalize", false).GetValue("SystemUsesLightTheme");
+                var theme = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Themes\Personalize", false)?.GetValue("SystemUsesLightTheme");
                 if(theme != null)
                     themeString = theme.ToString();
             }
@@ -125,7 +126,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                     IntPtr userHandle = i.GetImpersonateUserRegistryHandle(RegistrySecurity.KEY_EXECUTE);
                     using (Microsoft.Win32.RegistryKey userRegistry = i.GetImpersonatedUserRegistry(userHandle, false, true))
                     {
-                        var theme = userRegistry.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Themes\Personalize", false).GetValue("SystemUsesLightTheme");
+                        var theme = userRegistry.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Themes\Personalize", false)?.GetValue("SystemUsesLightTheme");
                         if (theme != null)
                             themeString = theme.ToString();
                     }
@@ -223,8 +224,9 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
         {
             try
             {
-                var results = new ManagementObjectSearcher(new ObjectQuery(query));
-                var resultObject = (ManagementObject?)results?.Get().OfType<ManagementObject>().FirstOrDefault();
+                using var results = new ManagementObjectSearcher(new ObjectQuery(query));
+                using var resultCollection = results.Get();
+                using var resultObject = resultCollection.OfType<ManagementObject>().FirstOrDefault();
                 return (string)(resultObject?[objectName] ?? string.Empty);
             }
             catch (Exception ex)

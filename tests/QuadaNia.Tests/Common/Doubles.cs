@@ -26,20 +26,20 @@ public class RecordingLogger : ILogger<ApplicationLogs>
 }
 
 /// <summary>
-/// Hands out a fixed licence, or none; the licence check itself is not part of these tests.
+/// Hands out the licence it is given, or none; the licence check itself is not part of these tests.
 /// </summary>
 public class FixedLicenseHandler : ILicenseHandler
 {
-    private readonly QuadaNiaLicense? _license;
-
     public FixedLicenseHandler(QuadaNiaLicense? license)
     {
-        _license = license;
+        License = license;
     }
 
-    public QuadaNiaLicense GetLicense() => _license!;
+    public QuadaNiaLicense? License { get; set; }
 
-    public bool Validate() => _license != null;
+    public QuadaNiaLicense GetLicense() => License!;
+
+    public bool Validate() => License != null;
 }
 
 /// <summary>
@@ -69,12 +69,15 @@ public sealed class TempDatabase : IDisposable
 
     public TempDatabase()
     {
-        Context = new DbContext(Path.Combine(_folder, "test.db"));
+        DatabasePath = Path.Combine(_folder, "test.db");
+        Context = new DbContext(DatabasePath);
         var logger = new RecordingLogger();
         RetryHelper = new RetryHelper(new Lazy<ILoggingService>(() => new LoggingService(logger, null!, null!)));
         Configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["AppSettings:maxRetriesDatabaseAccess"] = "8" }).Build();
         Storage = new OfflineStorageService(Context, RetryHelper, Configuration);
     }
+
+    public string DatabasePath { get; }
 
     public DbContext Context { get; }
 

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Configuration;
 using QuadaNia.Crypto;
 using QuadaNia.Instant.Privilege.Access.Common;
 using QuadaNia.Instant.Privilege.Access.Common.Models;
@@ -26,8 +27,25 @@ public sealed class OfflineReportingTests : IDisposable
         Assert.True(logs[0].Created!.Value.ToUniversalTime() > before);
         Assert.Equal(kept.Created, logs[1].Created!.Value.ToUniversalTime());
 
+        // A replayed log that fails again is stored once more under its own id.
+        _db.Storage.StoreClientLog(logs[1]);
+        Assert.Equal(2, _db.Storage.RetrieveStoredLogs().Count());
+
         _db.Storage.RemoveStoredLogById(logs[0].Id);
         Assert.Equal("kept", Assert.Single(_db.Storage.RetrieveStoredLogs()).Message);
+    }
+
+    [Fact]
+    public async Task WithoutARetrySettingALockedDatabaseIsStillRetried()
+    {
+        var storage = new OfflineStorageService(_db.Context, _db.RetryHelper, new ConfigurationBuilder().Build());
+        var locked = new FileStream(_db.DatabasePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+        var unlock = Task.Delay(300).ContinueWith(_ => locked.Dispose());
+
+        storage.StoreClientLog(new CreateClientLogCommand { Message = "kept" });
+        await unlock;
+
+        Assert.Equal("kept", Assert.Single(storage.RetrieveStoredLogs()).Message);
     }
 
     [Fact]
@@ -71,6 +89,21 @@ public sealed class OfflineReportingTests : IDisposable
         var stored = Assert.Single(_db.Storage.RetrieveStoredStatuses());
         Assert.Equal(status.Id, stored.Id);
         Assert.NotNull(stored.Created);
+    }
+
+    [Fact]
+    public async Task ALicenceRefusedOnTheFirstCallIsLookedUpAgainWithTheEndpoint()
+    {
+        var licenses = new FixedLicenseHandler(null);
+        var logger = new RecordingLogger();
+        var client = new RestClient(licenses, logger, _db.Configuration, _db.Storage);
+
+        Assert.Null(await client.GetServerSettings(new CreateClientStatusCommand()));
+        licenses.License = new QuadaNiaLicense { OrganizationId = Guid.NewGuid(), SubscriptionId = Guid.NewGuid() };
+        Assert.Null(await client.GetServerSettings(new CreateClientStatusCommand()));
+
+        // The registry holding the licence key is not on this machine, so the lookup fails there.
+        Assert.Contains(nameof(Util.GetEndpoint), logger.Messages.Last());
     }
 
     private (LoggingService Service, RecordingRestClient Portal, QuadaNiaLicense License) LoggingBehindTheLicense()
