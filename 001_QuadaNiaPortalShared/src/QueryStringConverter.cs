@@ -37,8 +37,8 @@ namespace QuadaNia.Portal.Shared
                     // A string is enumerable as chars, so it is excluded to stay a single value.
                     if (propertyValue is IEnumerable enumerable && !(propertyValue is string))
                     {
-                        // Handling IEnumerable but excluding strings
-                        queryStringValue = string.Join("&", enumerable.Cast<object>().Select(item => propertyName + "=" + Uri.EscapeDataString(item.ToString())));
+                        // Handling IEnumerable but excluding strings; null items add no pair.
+                        queryStringValue = string.Join("&", enumerable.Cast<object>().Where(item => item != null).Select(item => propertyName + "=" + Uri.EscapeDataString(item.ToString())));
                     }
                     else
                     {
@@ -46,6 +46,10 @@ namespace QuadaNia.Portal.Shared
                         // text.
                         queryStringValue = propertyName + "=" + Uri.EscapeDataString(propertyValue.ToString());
                     }
+
+                    // A collection without items adds nothing, not even its "&".
+                    if (queryStringValue.Length == 0)
+                        continue;
 
                     // Append the formatted query string.
                     queryStringBuilder.Append(queryStringValue);

@@ -18,6 +18,7 @@ public class SharedTests
         var query = QueryStringConverter.ConvertToQueryString(new { Ids = new[] { 1, 2 }, Name = "a b&c=d", Missing = (string?)null });
 
         Assert.Equal("Ids=1&Ids=2&Name=a%20b%26c%3Dd", query);
+        Assert.Equal("Ids=1&Ids=2", QueryStringConverter.ConvertToQueryString(new { Ids = new int?[] { 1, null, 2 } }));
         Assert.Equal(string.Empty, QueryStringConverter.ConvertToQueryString(null!));
     }
 
