@@ -24,9 +24,9 @@ namespace QuadaNia.Portal.Requests.Clients
     }
 
     /// <summary>
-    /// Targets CreateClientLogCommand rather than CreateClientStatusCommand and defines no rules.
+    /// Defines no rules, so every status passes.
     /// </summary>
-    public sealed class CreateClientStatusCommandValidator : AbstractValidator<CreateClientLogCommand>
+    public sealed class CreateClientStatusCommandValidator : AbstractValidator<CreateClientStatusCommand>
     {
         public CreateClientStatusCommandValidator() 
         {}

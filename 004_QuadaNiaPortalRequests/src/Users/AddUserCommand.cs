@@ -24,15 +24,15 @@ public sealed class AddUserCommandValidator : MfaValidator<AddUserCommand>
         RuleFor(x => x.FirstName).NotEmpty().WithMessage("First name cannot be empty");
         RuleFor(x => x.FirstName).MaximumLength(64)
             .WithMessage("First name must be at most 64 characters long");
-        // First character must be a listed letter, apostrophe, hyphen or dot, then at least two
-        // more characters outside the excluded set, so the total is at least three characters.
-        RuleFor(x => x.FirstName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$")
+        // First character must be a listed letter, apostrophe, hyphen or dot, then at least one
+        // more character outside the excluded set, so the total is at least two characters.
+        RuleFor(x => x.FirstName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$")
             .WithMessage("First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.");
 
         RuleFor(x => x.LastName).NotEmpty().WithMessage("Last name cannot be empty");
         RuleFor(x => x.LastName).MaximumLength(64)
             .WithMessage("Last name must be at most 64 characters long");
-        RuleFor(x => x.LastName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$")
+        RuleFor(x => x.LastName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$")
             .WithMessage("Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.");
 
         RuleFor(x => x.Email)

@@ -13,12 +13,12 @@ public class CreateAccountWithOrgCommand : ICommand<RequestResult<AccountDto>>
 {
     [Required(ErrorMessage = "First name cannot be empty")]
     [StringLength(64, ErrorMessage = "First name must be at most {1} characters long")]
-    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$", ErrorMessage = "First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
+    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$", ErrorMessage = "First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
     public string FirstName { get; set; }
 
     [Required(ErrorMessage = "Last name cannot be empty")]
     [StringLength(64, ErrorMessage = "Last name must be at most {1} characters long")]
-    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$", ErrorMessage = "Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
+    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$", ErrorMessage = "Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
     public string LastName { get; set; }
 
     /// <summary>

@@ -19,12 +19,12 @@ public class EditUserCommand : MfaCommand, ICommand<RequestResult<MayFail>>
 
     [Required(ErrorMessage = "First name cannot be empty")]
     [StringLength(64, ErrorMessage = "First name must be at most {1} characters long")]
-    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$", ErrorMessage = "First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
+    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$", ErrorMessage = "First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
     public string FirstName { get; set; }
 
     [Required(ErrorMessage = "Last name cannot be empty")]
     [StringLength(64, ErrorMessage = "Last name must be at most {1} characters long")]
-    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$", ErrorMessage = "Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
+    [RegularExpression("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$", ErrorMessage = "Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.")]
     public string LastName { get; set; }
 
 
@@ -50,11 +50,11 @@ public sealed class EditUserCommandValidator : MfaValidator<EditUserCommand>
        
         RuleFor(x => x.FirstName).NotEmpty().WithMessage("First name cannot be empty");
         RuleFor(x => x.FirstName).MaximumLength(64).WithMessage("First name must be at most 64 characters long");
-        RuleFor(x => x.FirstName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$").WithMessage("First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.");
+        RuleFor(x => x.FirstName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$").WithMessage("First name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.");
 
         RuleFor(x => x.LastName).NotEmpty().WithMessage("Last name cannot be empty");
         RuleFor(x => x.LastName).MaximumLength(64).WithMessage("Last name must be at most 64 characters long");
-        RuleFor(x => x.LastName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{2,}$").WithMessage("Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.");
+        RuleFor(x => x.LastName).Matches("^[a-zA-ZåäöÅÄÖ'\\-.][^0-9_!¡?÷?¿/\\\\+=@#$%^&*(){}|~<>;:\\\\]{1,}$").WithMessage("Last name can only contain letters, hyphens, or apostrophes and must be at least 2 characters long.");
 
     }
 }

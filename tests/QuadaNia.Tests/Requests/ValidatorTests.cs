@@ -232,11 +232,19 @@ public class ValidatorTests
     }
 
     [Fact]
-    public void EditUserChecksNamesByAnnotationAndByValidator()
+    public void NamesNeedTwoCharactersByAnnotationAndByValidator()
     {
-        var edit = new EditUserCommand { TwoFactorCode = "123456", FirstName = "Jo", LastName = "Berg", Email = "a@b.se" };
+        var edit = new EditUserCommand { TwoFactorCode = "123456", FirstName = "Jo", LastName = "Li", Email = "a@b.se" };
+        Assert.Empty(Annotated(edit));
+        Assert.Empty(Failed(new EditUserCommandValidator(), edit));
 
+        edit.FirstName = "J";
         Assert.Equal(new[] { "FirstName" }, Annotated(edit));
         Assert.Equal(new[] { "FirstName" }, Failed(new EditUserCommandValidator(), edit));
+
+        Assert.Empty(Failed(new AddUserCommandValidator(), new AddUserCommand { TwoFactorCode = "123456", FirstName = "Jo", LastName = "Li", Email = "a@b.se", ConfirmEmail = "a@b.se" }));
+        var account = NewAccount();
+        account.FirstName = "Jo";
+        Assert.Empty(Annotated(account));
     }
 }
