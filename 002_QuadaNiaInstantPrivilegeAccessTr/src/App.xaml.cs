@@ -205,12 +205,12 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
                 AppViewModel.StyleModel.ButtonBorderColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#313131"));
             
                 var hoverColor = System.Windows.Forms.ControlPaint.Light(System.Drawing.ColorTranslator.FromHtml("#4cc0fc"));
-                AppViewModel.StyleModel.ButtonHoverColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#4cc0fc"));
+                AppViewModel.StyleModel.ButtonHoverColor = new SolidColorBrush(System.Windows.Media.Color.FromArgb(hoverColor.A, hoverColor.R, hoverColor.G, hoverColor.B));
             
             
                 AppViewModel.StyleModel.ButtonSecondaryColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#2d2d2d"));
                 var hoverButtonSecondaryColor = System.Windows.Forms.ControlPaint.Light(System.Drawing.ColorTranslator.FromHtml("#2d2d2d"));
-                AppViewModel.StyleModel.ButtonSecondaryHoverColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#2d2d2d"));
+                AppViewModel.StyleModel.ButtonSecondaryHoverColor = new SolidColorBrush(System.Windows.Media.Color.FromArgb(hoverButtonSecondaryColor.A, hoverButtonSecondaryColor.R, hoverButtonSecondaryColor.G, hoverButtonSecondaryColor.B));
             
                 AppViewModel.StyleModel.DialogBorderColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#505050"));
             }
@@ -241,7 +241,7 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
                 var hoverButtonSecondaryColor = System.Windows.Forms.ControlPaint.Dark(System.Drawing.ColorTranslator.FromHtml("#fbfbfb"));
                 AppViewModel.StyleModel.ButtonSecondaryHoverColor = new SolidColorBrush(System.Windows.Media.Color.FromArgb(hoverButtonSecondaryColor.A, hoverButtonSecondaryColor.R, hoverButtonSecondaryColor.G, hoverButtonSecondaryColor.B));
 
-                AppViewModel.StyleModel.BorderColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c4c4c4"));
+                AppViewModel.StyleModel.DialogBorderColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c4c4c4"));
             }
 
             SetIconSource();
@@ -605,7 +605,8 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
                         // trailing nulls, which are trimmed before the string is turned into a
                         // Uri. If the key or value is missing, the null reaches SliceMe and the
                         // catch below shows the message instead of the overlay.
-                        byte[] blobValue = (byte[])Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop").GetValue("TranscodedImageCache");
+                        using var desktopKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop");
+                        byte[] blobValue = (byte[])desktopKey.GetValue("TranscodedImageCache");
                         var fileName = Encoding.Unicode.GetString(SliceMe(blobValue, 24)).TrimEnd("\0".ToCharArray());
 
                         var uri = new Uri(fileName);
