@@ -27,7 +27,7 @@ public sealed class OfflineReportingTests : IDisposable
         Assert.True(logs[0].Created!.Value.ToUniversalTime() > before);
         Assert.Equal(kept.Created, logs[1].Created!.Value.ToUniversalTime());
 
-        // A replayed log that fails again is stored once more under its own id.
+        // Storing a log again, as a replay that fails again does, keeps one copy of it.
         _db.Storage.StoreClientLog(logs[1]);
         Assert.Equal(2, _db.Storage.RetrieveStoredLogs().Count());
 
