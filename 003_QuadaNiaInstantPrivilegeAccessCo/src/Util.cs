@@ -28,14 +28,14 @@ namespace QuadaNia.Instant.Privilege.Access.Common
         }
 
         /// <summary>
-        /// Reads one value from the machine settings key, the LocalRegistry one for 0 and the
-        /// policy one for any other type. Returns null if the key or value is absent or
+        /// Reads one value from the machine settings key, the LocalRegistry one for LocalRegistry
+        /// and the policy one for any other type. Returns null if the key or value is absent or
         /// Convert.ChangeType cannot convert to t.
         /// </summary>
         public static object GetConfiguration(string configurationKey, ConfigurationType confType, Type t)
         {
             var group = Util.GetGroup((int)RegistryHive.LocalMachine);
-            RegistryKey settingsKey = confType == 0 ? group.OpenSubKey(@"SOFTWARE\quadaNia\InstantPrivilegeAccess\Settings") : group.OpenSubKey(@"SOFTWARE\Policies\quadaNia\InstantPrivilegeAccess\Settings");
+            RegistryKey settingsKey = confType == ConfigurationType.LocalRegistry ? group.OpenSubKey(@"SOFTWARE\quadaNia\InstantPrivilegeAccess\Settings") : group.OpenSubKey(@"SOFTWARE\Policies\quadaNia\InstantPrivilegeAccess\Settings");
 
             if (settingsKey == null)
             {
@@ -128,17 +128,17 @@ namespace QuadaNia.Instant.Privilege.Access.Common
                 // struct size each step.
                 for (int i = 0; i < userCount; i++)
                 {
-                    WTS_SESSION_INFO sessionData = (WTS_SESSION_INFO)Marshal.PtrToStructure((System.IntPtr)currentSession, typeof(WTS_SESSION_INFO));
-                    // Only active (0) and connected sessions are reported.
-                    if (sessionData.State == 0 || sessionData.State == WTS_CONNECTSTATE_CLASS.WTSConnected)
+                    WTS_SESSION_INFO sessionData = (WTS_SESSION_INFO)Marshal.PtrToStructure(currentSession, typeof(WTS_SESSION_INFO));
+                    // Only active and connected sessions are reported.
+                    if (sessionData.State == WTS_CONNECTSTATE_CLASS.WTSActive || sessionData.State == WTS_CONNECTSTATE_CLASS.WTSConnected)
                     {
-                        uint n1 = 0;
-                        uint n2 = 0;
+                        uint userNameBytes = 0;
+                        uint domainBytes = 0;
                         IntPtr domain = IntPtr.Zero;
                         IntPtr user = IntPtr.Zero;
 
-                        DeviceService.WTSQuerySessionInformation(serverHandle, sessionData.SessionId, WTS_INFO_CLASS.WTSUserName, out user, out n1);
-                        DeviceService.WTSQuerySessionInformation(serverHandle, sessionData.SessionId, WTS_INFO_CLASS.WTSDomainName, out domain, out n2);
+                        DeviceService.WTSQuerySessionInformation(serverHandle, sessionData.SessionId, WTS_INFO_CLASS.WTSUserName, out user, out userNameBytes);
+                        DeviceService.WTSQuerySessionInformation(serverHandle, sessionData.SessionId, WTS_INFO_CLASS.WTSDomainName, out domain, out domainBytes);
 
                         var userName = Marshal.PtrToStringUni(user);
                         var domainData = Marshal.PtrToStringUni(domain);
@@ -284,32 +284,32 @@ namespace QuadaNia.Instant.Privilege.Access.Common
             RegistryKey rootGroup;
             switch (group)
             {
-                case int.MinValue:
+                case (int)RegistryHive.ClassesRoot:
                     {
                         rootGroup = Registry.ClassesRoot;
                         break;
                     }
-                case -2147483647:
+                case (int)RegistryHive.CurrentUser:
                     {
                         rootGroup = Registry.CurrentUser;
                         break;
                     }
-                case -2147483646:
+                case (int)RegistryHive.LocalMachine:
                     {
                         rootGroup = Registry.LocalMachine;
                         break;
                     }
-                case -2147483645:
+                case (int)RegistryHive.Users:
                     {
                         rootGroup = Registry.Users;
                         break;
                     }
-                case -2147483644:
+                case (int)RegistryHive.PerformanceData:
                     {
                         rootGroup = Registry.PerformanceData;
                         break;
                     }
-                case -2147483643:
+                case (int)RegistryHive.CurrentConfig:
                     {
                         rootGroup = Registry.CurrentConfig;
                         break;
@@ -355,7 +355,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common
         public static DateTime? GetDateModified(RegistryHive registryHive, string path)
         {
             FILETIME lastWriteTime = default;
-            uint tempFuture = 0;
+            uint ignored = 0;
             IntPtr ptrZero = IntPtr.Zero;
             UIntPtr subKey = UIntPtr.Zero;
 
@@ -363,12 +363,12 @@ namespace QuadaNia.Instant.Privilege.Access.Common
             {
                 // RegistryHive values equal the predefined root key handles, so the cast yields
                 // the hive handle. A nonzero return is a Win32 error code.
-                if (Util.RegOpenKeyEx(new UIntPtr((uint)registryHive), path, 0, 131097, out subKey) != 0)
+                if (Util.RegOpenKeyEx(new UIntPtr((uint)registryHive), path, 0, (int)RegistrySecurity.KEY_READ, out subKey) != 0)
                 {                    
                     return null;
                 }
 
-                if (Util.RegQueryInfoKey(subKey, out StringBuilder sb, ref tempFuture, ptrZero, out uint num, out uint tempFuture2, out tempFuture, out uint tempFuture3, out tempFuture, out tempFuture, out tempFuture, ref lastWriteTime) != 0)
+                if (Util.RegQueryInfoKey(subKey, out StringBuilder keyClass, ref ignored, ptrZero, out uint subKeyCount, out uint maxSubKeyLength, out ignored, out uint valueCount, out ignored, out ignored, out ignored, ref lastWriteTime) != 0)
                 {
                     return null;
                 }
@@ -418,10 +418,10 @@ namespace QuadaNia.Instant.Privilege.Access.Common
 
                 result.IsGuidFetched = Guid.TryParse(uuid, out result.Guid);
             }
-            catch (Exception stepException)
+            catch (Exception ex)
             {
                 result.IsGuidFetched = false;
-                result.Exception = stepException;
+                result.Exception = ex;
             }
 
             return result.Guid;
@@ -465,14 +465,14 @@ namespace QuadaNia.Instant.Privilege.Access.Common
 
             MD5 md5 = MD5.Create();
 
-            var bytepass = md5.ComputeHash(bytes);
+            var hash = md5.ComputeHash(bytes);
 
             // The builder is reused for the hex output.
             sb.Length = 0;
 
-            for (int i = 0; i < bytepass.Length; i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                sb.Append(bytepass[i].ToString("x2"));
+                sb.Append(hash[i].ToString("x2"));
             }
 
             return sb.ToString();
