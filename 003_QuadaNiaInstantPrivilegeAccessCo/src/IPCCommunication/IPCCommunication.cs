@@ -84,15 +84,15 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                 // so the reply is still sent.
                 message.ClientRequestTime = clientOriginalMessage?.ClientRequestTime;
                 message.ServerResponseTime = DateTime.UtcNow;
-                int timediff = 0;
-                // Without an original request, timediff stays 0 and the age check always passes.
+                int requestAge = 0;
+                // Without an original request, requestAge stays 0 and the age check always passes.
                 if (message.ClientRequestTime != null)
                 {
-                    var timeDiff = message.ServerResponseTime - message.ClientRequestTime;
-                    timediff = (int)timeDiff.Value.TotalMilliseconds;
+                    var age = message.ServerResponseTime - message.ClientRequestTime;
+                    requestAge = (int)age.Value.TotalMilliseconds;
                 }
 
-                if (timediff < MAX_REQUEST_AGE)
+                if (requestAge < MAX_REQUEST_AGE)
                 {
                     this.SendMessage(message);
                     return true;
@@ -108,21 +108,21 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
 
         public bool SendMessage(PipeMessage message)
         {
-            var successCount = true;
+            var success = true;
             try
             {
                 // The client writes to the shared pipe. The service writes to a per-user pipe, so
                 // channel "X" and user DOMAIN\alice give "X_DOMAIN_alice". The peer may identify
                 // this process but not act as it.
-                string str = this._mode == CommunicationMode.Client ? this._channelPath : this._channelPath + "_" + message.UserName.Replace("\\", "_");
-                using (NamedPipeClientStream namedPipeClientStream = new NamedPipeClientStream(".", str, PipeDirection.InOut, PipeOptions.Asynchronous, TokenImpersonationLevel.Identification))
+                string pipeName = this._mode == CommunicationMode.Client ? this._channelPath : this._channelPath + "_" + message.UserName.Replace("\\", "_");
+                using (NamedPipeClientStream namedPipeClientStream = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.Asynchronous, TokenImpersonationLevel.Identification))
                 {
                     // Waits at most 3 seconds for a free pipe instance. A timeout returns false
                     // without logging.
                     namedPipeClientStream.Connect(3000);
                     var writeStream = new StreamString(namedPipeClientStream);
-                    string message1 = JsonSerializer.Serialize<PipeMessage>(message);
-                    writeStream.WriteString(message1);
+                    string json = JsonSerializer.Serialize<PipeMessage>(message);
+                    writeStream.WriteString(json);
                     // Blocks until the peer has read the data, so disposing the stream does not
                     // cut the message short.
                     namedPipeClientStream.WaitForPipeDrain();
@@ -130,15 +130,15 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
             }
             catch (TimeoutException ex)
             {
-                successCount = false;
+                success = false;
             }
             catch (Exception ex)
             {
                 this.logger.LogError(LogEvents.CommunicationError(), ex.Message);
-                successCount = false;
+                success = false;
             }
 
-            return successCount;
+            return success;
         }
 
         private void Listen()

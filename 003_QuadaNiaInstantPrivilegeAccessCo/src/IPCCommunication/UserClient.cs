@@ -93,8 +93,8 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                 var domain = splittedUsername[0];
 
                 WindowsIdentity impersonatedUser = null;
-                Impersonator i = new Impersonator();
-                i.RunAsImpersonated(username, domain, impersonation.Value.Password, () => { 
+                Impersonator impersonator = new Impersonator();
+                impersonator.RunAsImpersonated(username, domain, impersonation.Value.Password, () => { 
                     impersonatedUser = WindowsIdentity.GetCurrent();
                 });
                 return impersonatedUser;
@@ -119,12 +119,12 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                 var username = splittedUsername[splittedUsername.Length - 1];
                 var domain = splittedUsername[0];
 
-                Impersonator i = new Impersonator();
-                i.RunAsImpersonated(username, domain, impersonation.Value.Password, () => {
+                Impersonator impersonator = new Impersonator();
+                impersonator.RunAsImpersonated(username, domain, impersonation.Value.Password, () => {
                     // Reads the impersonated user's own hive, because Registry.CurrentUser remains
                     // mapped to the process user's hive.
-                    IntPtr userHandle = i.GetImpersonateUserRegistryHandle(RegistrySecurity.KEY_EXECUTE);
-                    using (Microsoft.Win32.RegistryKey userRegistry = i.GetImpersonatedUserRegistry(userHandle, false, true))
+                    IntPtr userHandle = impersonator.GetImpersonateUserRegistryHandle(RegistrySecurity.KEY_EXECUTE);
+                    using (Microsoft.Win32.RegistryKey userRegistry = impersonator.GetImpersonatedUserRegistry(userHandle, false, true))
                     {
                         var theme = userRegistry.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Themes\Personalize", false)?.GetValue("SystemUsesLightTheme");
                         if (theme != null)
@@ -134,7 +134,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
             }
             if (themeString == null)
                 themeString = string.Empty;
-            return themeString.ToString() == "0" ? true : false;
+            return themeString == "0";
         }
 
         public (string, string) GetCurrentUserAndSid()
@@ -151,30 +151,26 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
         /// </summary>
         public void RequestStatusUpdate()
         {
-            (string, string) getCurrentUserAndSid1 = this.GetCurrentUserAndSid();
-            string item1 = getCurrentUserAndSid1.Item1;
-            string item2 = getCurrentUserAndSid1.Item2;
+            var (userName, sid) = this.GetCurrentUserAndSid();
 
             SendMessage(new PipeMessage()
             {
                 Action = ActionType.RequestStatusUpdate,
-                UserName = item1,
-                Sid = item2,
+                UserName = userName,
+                Sid = sid,
                 ClientRequestTime = DateTime.UtcNow
             });
         }
 
         public void RequestAdminRights(string? reason = null)
         {
-            (string, string) getCurrentUserAndSid1 = this.GetCurrentUserAndSid();
-            string item1 = getCurrentUserAndSid1.Item1;
-            string item2 = getCurrentUserAndSid1.Item2;
+            var (userName, sid) = this.GetCurrentUserAndSid();
 
             SendMessage(new PipeMessage()
             {
                 Action = ActionType.RequestRights,
-                UserName = item1,
-                Sid = item2,
+                UserName = userName,
+                Sid = sid,
                 ClientRequestTime = DateTime.UtcNow,
                 ElevationReason = reason
             });
@@ -182,14 +178,12 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
 
         public void RevokeAdminRights()
         {
-            (string, string) getCurrentUserAndSid1 = this.GetCurrentUserAndSid();
-            string item1 = getCurrentUserAndSid1.Item1;
-            string item2 = getCurrentUserAndSid1.Item2;
+            var (userName, sid) = this.GetCurrentUserAndSid();
             SendMessage(new PipeMessage()
             {
                 Action = ActionType.RevokeRights,
-                UserName = item1,
-                Sid = item2,
+                UserName = userName,
+                Sid = sid,
                 ClientRequestTime = DateTime.UtcNow
             });
         }
