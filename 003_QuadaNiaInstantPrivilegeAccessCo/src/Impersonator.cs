@@ -70,10 +70,10 @@ namespace QuadaNia.Instant.Privilege.Access.Common
         /// this inside the RunAsImpersonated delegate; outside it, the process user's hive is
         /// returned.
         /// </summary>
-        public IntPtr GetImpersonateUserRegistryHandle(RegistrySecurity _access)
+        public IntPtr GetImpersonateUserRegistryHandle(RegistrySecurity access)
         {
             IntPtr ptrKey = new IntPtr();
-            RegOpenCurrentUser((int)_access, out ptrKey);
+            RegOpenCurrentUser((int)access, out ptrKey);
             return ptrKey;
         }
 

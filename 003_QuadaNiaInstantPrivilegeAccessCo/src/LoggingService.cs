@@ -84,10 +84,10 @@ namespace QuadaNia.Instant.Privilege.Access.Common
                     {
                         // Only an elevation whose AdminUntil is still in the future gives a
                         // session id. SingleOrDefault throws if two active records match the user.
-                        var sesss = database.GetCollection<ElevatedUser>("ElevatedUsers", BsonAutoId.ObjectId).Query()
+                        var elevatedUser = database.GetCollection<ElevatedUser>("ElevatedUsers", BsonAutoId.ObjectId).Query()
                             .Where(e => e.UserName == username && e.AdminUntil > DateTime.UtcNow).SingleOrDefault();
 
-                        sessionId = sesss?.ElevatedUserId;
+                        sessionId = elevatedUser?.ElevatedUserId;
                     }
                 }, _maxRetriesDatabaseAccess, 100);
             }

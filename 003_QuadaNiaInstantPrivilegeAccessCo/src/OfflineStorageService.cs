@@ -65,19 +65,19 @@ namespace QuadaNia.Instant.Privilege.Access.Common
             {
                 using (var database = _dbContext.CreateConnection())
                 {
-                    var stats = database.GetCollection<CreateClientStatusCommand>("client_status");
+                    var statuses = database.GetCollection<CreateClientStatusCommand>("client_status");
                     if (!status.Created.HasValue) status.Created = DateTime.UtcNow;
 
                     // A status matching LoggedInUsers, DeviceName and SubscriptionId refreshes the
                     // stored record's Created and adds no second row.
-                    var existing = stats.FindOne(s => s.LoggedInUsers == status.LoggedInUsers && s.DeviceName == status.DeviceName && s.SubscriptionId == status.SubscriptionId);
+                    var existing = statuses.FindOne(s => s.LoggedInUsers == status.LoggedInUsers && s.DeviceName == status.DeviceName && s.SubscriptionId == status.SubscriptionId);
                     if (existing != null)
                     {   // update timestamps on record, so the entry is considered newer than the next
                         existing.Created = status.Created;
-                        stats.Update(existing);
+                        statuses.Update(existing);
                     }
                     else
-                        stats.Insert(status);
+                        statuses.Insert(status);
                 }
             }, _maxRetriesDatabaseAccess, 100);
         }

@@ -96,7 +96,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common
                 // A missing value reads as 0, so it cannot be told apart from process Id 0.
                 if (curObj["ProcessId"] != null)
                     return (UInt32)curObj["ProcessId"];
-                return Convert.ToUInt32(0);
+                return 0;
             }
         }
 
@@ -110,7 +110,7 @@ namespace QuadaNia.Instant.Privilege.Access.Common
                 // A missing value reads as 0, the same as a parent Id of 0.
                 if (curObj["ParentProcessId"] != null)
                     return (UInt32)curObj["ParentProcessId"];
-                return Convert.ToUInt32(0);
+                return 0;
             }
         }
     }

@@ -25,7 +25,6 @@ namespace QuadaNia.Instant.Privilege.Access.Common.IPCCommunication
                 return enumValue.ToString();
             }
 
-            field.GetCustomAttributes(typeof(DescriptionAttribute), false);
             if (Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) is DescriptionAttribute customAttribute)
             {
                 return customAttribute.Description;
