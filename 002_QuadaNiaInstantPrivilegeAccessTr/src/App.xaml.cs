@@ -146,7 +146,7 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
                     {
                         _lastClicked = DateTime.UtcNow;
                         _logger?.Log(LogLevel.Debug, LogEvents.UserInteraction(), "Tray icon clicked");
-                        RequestRevoke();
+                        HandleTrayClick();
                     }
                 },
                 CanExecuteFunc = () => true
@@ -248,13 +248,13 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
             SetTooltipText();
         }
 
-        private static byte[] SliceMe(byte[] source, int pos)
+        private static byte[] Slice(byte[] source, int pos)
         {
             // Returns the bytes from pos to the end. pos must not exceed the source length, or the
             // new array size is negative and an exception is thrown.
-            byte[] destfoo = new byte[source.Length - pos];
-            Array.Copy(source, pos, destfoo, 0, destfoo.Length);
-            return destfoo;
+            byte[] slice = new byte[source.Length - pos];
+            Array.Copy(source, pos, slice, 0, slice.Length);
+            return slice;
         }
         /// <summary>
         /// Closes all secondary overlays when the primary one is closing. This relies on the list
@@ -270,12 +270,12 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
         }
 
         /// <summary>
-        /// Despite its name this handles every tray click. The checks run in priority order: a
+        /// Handles every tray click. The checks run in priority order: a
         /// corrupted install, then no connection, then built-in admin rights (warning only), then
         /// an active elevation (revoke), and otherwise a request for elevation. Moving the checks
         /// around changes which state wins.
         /// </summary>
-        void RequestRevoke()
+        void HandleTrayClick()
         {
             
             if (AppViewModel.IsCorrupted)
@@ -350,7 +350,7 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
         /// </summary>
         protected override void OnExit(ExitEventArgs e)
         {
-            ((IDisposable)_pipeClient).Dispose();
+            _pipeClient.Dispose();
             if (notifyIcon != null)
             {
                 notifyIcon?.Dispose(); //the icon would clean up automatically, but this is cleaner
@@ -573,9 +573,7 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
             biImg.StreamSource = ms;
             biImg.EndInit();
 
-            ImageSource imgSrc = biImg as ImageSource;
-
-            return imgSrc;
+            return biImg;
         }
         public void ShowDeniedOverlay(PipeMessage message)
         {
@@ -603,11 +601,11 @@ namespace QuadaNia.Instant.Privilege.Access.TrayClient
                         // TranscodedImageCache registry value so the overlay can show the user's
                         // own background. The path text starts at byte 24 and is UTF-16 with
                         // trailing nulls, which are trimmed before the string is turned into a
-                        // Uri. If the key or value is missing, the null reaches SliceMe and the
+                        // Uri. If the key or value is missing, the null reaches Slice and the
                         // catch below shows the message instead of the overlay.
                         using var desktopKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop");
                         byte[] blobValue = (byte[])desktopKey.GetValue("TranscodedImageCache");
-                        var fileName = Encoding.Unicode.GetString(SliceMe(blobValue, 24)).TrimEnd("\0".ToCharArray());
+                        var fileName = Encoding.Unicode.GetString(Slice(blobValue, 24)).TrimEnd("\0".ToCharArray());
 
                         var uri = new Uri(fileName);
 
