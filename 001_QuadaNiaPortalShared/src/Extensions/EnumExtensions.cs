@@ -9,20 +9,20 @@ namespace QuadaNia.Portal.Shared.Extensions
         /// <summary>
         /// Returns the first DescriptionAttribute text, otherwise the plain name.
         /// </summary>
-        public static string GetDescription(this Enum GenericEnum)
+        public static string GetDescription(this Enum enumValue)
         {
             // A value with no single named member (an undefined number or a flag combination)
             // finds no member and falls back to ToString.
-            var memberInfo = GenericEnum.GetType().GetMember(GenericEnum.ToString());
+            var memberInfo = enumValue.GetType().GetMember(enumValue.ToString());
             if (memberInfo != null && memberInfo.Length > 0)
             {
-                var _Attribs = memberInfo[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
-                if (_Attribs != null && _Attribs.Count() > 0)
+                var attributes = memberInfo[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
+                if (attributes != null && attributes.Count() > 0)
                 {
-                    return ((System.ComponentModel.DescriptionAttribute)_Attribs.ElementAt(0)).Description;
+                    return ((DescriptionAttribute)attributes.ElementAt(0)).Description;
                 }
             }
-            return GenericEnum.ToString();
+            return enumValue.ToString();
         }
     }
 }
