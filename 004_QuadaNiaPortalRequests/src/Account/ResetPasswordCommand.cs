@@ -18,7 +18,7 @@ namespace QuadaNia.Portal.Requests.Account
             RuleFor(x => x.Password).NotEmpty().WithMessage("Password cannot be empty");
             // An empty password fails both NotEmpty and this rule, so two errors are reported. For
             // example, "abc12" is too short.
-            RuleFor(x => x.Password).MinimumLength(6).WithMessage($"Password must be at least {6} characters");
+            RuleFor(x => x.Password).MinimumLength(6).WithMessage("Password must be at least 6 characters");
             // Equality is only checked once both fields hold text, so a missing confirmation does
             // not add a mismatch error. The error is attached to each field.
             When(x => !string.IsNullOrEmpty(x.ConfirmPassword) && !string.IsNullOrEmpty(x.Password), () =>

@@ -34,7 +34,7 @@ public sealed class JoinOrgCommandValidator : AbstractValidator<JoinOrgCommand>
         RuleFor(x => x.Email).NotEmpty().WithMessage("Email cannot be empty");
         When(x => !string.IsNullOrEmpty(x.Email), () =>
         {
-            RuleFor(x => x.Email).MaximumLength(128).WithMessage($"Email must be at most {128} characters long");
+            RuleFor(x => x.Email).MaximumLength(128).WithMessage("Email must be at most 128 characters long");
         });
         // Runs even when Email is empty, so an empty value reports both messages.
         RuleFor(x => x.Email).EmailAddress(FluentValidation.Validators.EmailValidationMode.AspNetCoreCompatible).WithMessage("Must be a valid email address");
