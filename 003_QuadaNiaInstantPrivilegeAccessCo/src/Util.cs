@@ -28,8 +28,8 @@ namespace QuadaNia.Instant.Privilege.Access.Common
         }
 
         /// <summary>
-        /// Reads one value from the machine settings key, the LocalRegistry one for LocalRegistry
-        /// and the policy one for any other type. Returns null if the key or value is absent or
+        /// Reads one value from the machine's settings key for LocalRegistry, or from its policy
+        /// key for any other type. Returns null if the key or value is absent or
         /// Convert.ChangeType cannot convert to t.
         /// </summary>
         public static object GetConfiguration(string configurationKey, ConfigurationType confType, Type t)
